@@ -16,6 +16,7 @@ public enum TrackingPropertyName {
     Jump,
     CaughtByEnemy,
     DistanceRunning,
+    WakeUpBossSlenderCount,
 }
 
 public class QuestManager : MonoBehaviour {

@@ -145,6 +145,7 @@ public class SpriteAnimator : MonoBehaviour {
 			_frameCount = anim.frameCount;
 			_endFrame = (startFrame <= 0) ? _frameCount - 1 : startFrame - 1;
 			_isPlaying = true;
+			isPlayNewAnimation = true;
 		}
 		else {
 			_isPlaying = false;

@@ -49,6 +49,7 @@ namespace GameScripts
             btWatchAds.onClick.AddListener(OnClickWatchAds);
             btBack.onClick.AddListener(OnClickBack);
             btAddMoney.onClick.AddListener(Show);
+            btRestore.onClick.AddListener(OnClickRestore);
 
             if (PlayerPrefManager.GetRemoveAds())
                 btRemoveAds.gameObject.SetActive(false);

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace GameScripts {
+    public class BasePanelUI : MonoBehaviour {
+        public virtual void Show() {
+            OnShowComplete();
+        }
+
+        public virtual void Hide() { }
+
+        public virtual void OnShow() { }
+
+        public virtual void OnHide() { }
+
+        public virtual void OnShowComplete() { }
+    }
+}

@@ -1,0 +1,9 @@
+namespace GameScripts {
+    public class PlayerController : BaseCharacterTakeDamage {
+        public PlayerName heroName;
+
+        protected override void OnDie() {
+            GamePlayUIController.instance.ShowGameOver();
+        }
+    }
+}
