@@ -25,7 +25,8 @@ public static class Program {
                     if (!Click(arg)) Console.WriteLine("nothing to click named " + arg);
                     break;
                 case "key":
-                    Input.Press(Enum.Parse<KeyCode>(arg));
+                    if (!Enum.TryParse<KeyCode>(arg, out var key)) Console.WriteLine("no key named " + arg);
+                    Input.Press(key);
                     Engine.Frame(Step);
                     break;
                 case "wait":

@@ -50,8 +50,6 @@ namespace UnityEngine {
 
         public static T[] FindObjectsOfType<T>() where T : class =>
             GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components).Where(c => !c.destroyed).OfType<T>().ToArray();
-
-        public override string ToString() => name;
     }
 
     public class GameObject : Object {
@@ -63,7 +61,6 @@ namespace UnityEngine {
         public int layer;
         public bool activeSelf { get; internal set; } = true;
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public GameObject gameObject => this;
 
         public GameObject(string name = "New Game Object", params Type[] components) {
             this.name = name;
