@@ -2,9 +2,7 @@ using UnityEngine;
 
 namespace GameScripts {
     public class BasePanelUI : MonoBehaviour {
-        public virtual void Show() {
-            OnShowComplete();
-        }
+        public virtual void Show() { }
 
         public virtual void Hide() { }
 

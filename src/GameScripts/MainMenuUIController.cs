@@ -39,9 +39,11 @@ namespace GameScripts {
             MoveTo(cvgMainMenu, null);
         }
 
+        // the shop has shown once its screen is in
         public void MoveToShop(Action callback) {
             isShopShowing = true;
             MoveTo(cvgShop, callback);
+            pnlShop.OnShowComplete();
         }
 
         public void MoveFromShopToMainMenu(Action callback) {

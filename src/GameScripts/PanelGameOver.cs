@@ -2,7 +2,6 @@ namespace GameScripts {
     public class PanelGameOver : BasePanelUI {
         public override void Show() {
             gameObject.SetActive(true);
-            base.Show();
         }
 
         public void ImmediatelyHide() {
