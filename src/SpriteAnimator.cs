@@ -83,7 +83,7 @@ public class SpriteAnimator : MonoBehaviour {
 
 	void RunAnimation() {
 		// handle timer
-		if(_timer < _delay) { _timer += Time.deltaTime * speedMultiplier;  return; }
+		if((_timer += Time.deltaTime * speedMultiplier) < _delay) return;
 		_timer -= _delay;
 
 		++ currentFrame;
