@@ -87,7 +87,7 @@ public class SpriteAnimator : MonoBehaviour {
 		_timer -= _delay;
 
 		++ currentFrame;
-		if(currentFrame > _endFrame) {
+		if(currentFrame == _endFrame + 1) {
 			// regular loop for all frame
 			currentFrame = _startFrame; 
 			isPlayNewAnimation = false;
