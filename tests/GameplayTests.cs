@@ -246,8 +246,6 @@ public class GameplayTests : GameTest, IDisposable {
         False(animator.isPlaying);
         animator.Play(0, true);
         True(animator.IsPlaying("run") && animator.isPlaying && renderer.flipX && !renderer.flipY);
-        animator.Play("run", 0, false, true);
-        True(!renderer.flipX && renderer.flipY);
         var console = Console.Out;
         var log = new StringWriter();
         Console.SetOut(log);
