@@ -12,7 +12,7 @@ using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 public static class Scenes {
-    public static readonly string[] Bosses = { "Slender", "HorseMan", "Lilith", "Medusa" };
+    static readonly string[] Bosses = { "Slender", "HorseMan", "Lilith", "Medusa" };
 
     public static void Register(string boss) {
         if (!Bosses.Contains(boss)) throw new ArgumentException("boss must be one of " + string.Join(", ", Bosses));
@@ -167,7 +167,7 @@ public static class Scenes {
 
     // Fills a component's empty public fields: objects and components with new children named after the
     // field (the game's own components filled in turn), serializable classes with new instances.
-    public static T Fill<T>(T component) where T : Component {
+    static T Fill<T>(T component) where T : Component {
         foreach (var field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)) {
             var type = field.FieldType;
             if (field.GetValue(component) is object set && !(set is Object o && !o)) continue;

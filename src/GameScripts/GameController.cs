@@ -21,7 +21,9 @@ namespace GameScripts {
         }
 
         void Start() {
+            // a tried hero plays this one game
             player.heroName = GameManager.instance.tryCharacter;
+            GameManager.instance.tryCharacter = PlayerName.Default;
             MessageManager.Broadcast(MessageName.GameStateChange, GameState.AwakeBoss);
         }
 
