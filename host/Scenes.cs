@@ -176,7 +176,7 @@ public static class Scenes {
                 var child = Child(type, component.transform, field.Name);
                 if (type.Assembly == typeof(BaseBoss).Assembly) Fill(child);
                 field.SetValue(component, child);
-            } else if (type.IsClass && type.IsSerializable && !type.IsArray && type != typeof(string)) field.SetValue(component, Activator.CreateInstance(type));
+            } else if (type.IsClass && type.IsDefined(typeof(SerializableAttribute)) && !type.IsArray && type != typeof(string)) field.SetValue(component, Activator.CreateInstance(type));
         }
         return component;
     }

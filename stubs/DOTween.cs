@@ -61,6 +61,6 @@ namespace DG.Tweening {
             return DOTween.To(target, t => target.anchoredPosition = start + (endValue - start) * t, duration);
         }
 
-        public static int DOKill(this Component target) => DOTween.tweens.RemoveAll(t => t.target == target);
+        public static int DOKill(this Component target) => DOTween.tweens.RemoveAll(t => ReferenceEquals(t.target, target));
     }
 }

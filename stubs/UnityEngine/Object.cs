@@ -35,7 +35,7 @@ namespace UnityEngine {
             foreach (var pair in map.Where(p => p.Key is Component && !(p.Key is Transform))) {
                 for (var t = pair.Key.GetType(); t != typeof(Component); t = t.BaseType) {
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-                        if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
+                        if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)) || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
                         var value = f.GetValue(pair.Key);
                         if (value != null && map.TryGetValue(value, out var mapped)) value = mapped;
                         f.SetValue(pair.Value, value);
