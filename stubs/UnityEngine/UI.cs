@@ -33,11 +33,11 @@ namespace UnityEngine.UI {
         public ToggleGroup group;
         public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
 
-        // In a group that may not be switched off, the last toggle on stays on; turning one on turns the others off.
+        // In a group the last toggle on stays on; turning one on turns the others off.
         public bool isOn {
             get => _isOn;
             set {
-                if (_isOn == value || (!value && group && !group.allowSwitchOff && !group.Members().Any(t => t != this && t.isOn))) return;
+                if (_isOn == value || (!value && group && !group.Members().Any(t => t != this && t.isOn))) return;
                 _isOn = value;
                 if (value && group) foreach (var other in group.Members().Where(t => t != this)) other.isOn = false;
                 onValueChanged.Invoke(value);
@@ -46,7 +46,6 @@ namespace UnityEngine.UI {
     }
 
     public class ToggleGroup : MonoBehaviour {
-        public bool allowSwitchOff;
         internal Toggle[] Members() => FindObjectsOfType<Toggle>().Where(t => t.group == this).ToArray();
     }
 
