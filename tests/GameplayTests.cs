@@ -184,6 +184,17 @@ public class GameplayTests : GameTest, IDisposable {
         Equal(1, Time.timeScale);
         InRange(boss.transform.position.x, 3.9f, 6.1f);
         Equal(new[] { AwakeBoss, BossExplose }, states);
+
+        // Killed where it idles, it still leaves only after the bullet time.
+        Load(2);
+        boss = Find<BaseBoss>();
+        boss.isEscape = true;
+        True(Until<BossIdleState>(boss));
+        boss.idlePosX = new Vector2(boss.transform.localPosition.x, boss.transform.localPosition.x);
+        boss.idlePosY = new Vector2(boss.transform.localPosition.y, boss.transform.localPosition.y);
+        Kill(boss);
+        True(WaitUntil(() => !boss.gameObject.activeSelf, 10));
+        Equal(1, Time.timeScale);
     }
 
     [Fact]

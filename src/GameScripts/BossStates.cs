@@ -152,7 +152,7 @@ namespace GameScripts {
                 if (_bulletTimeOnDeath <= 0) Time.timeScale = 1;
             }
 
-            if (Vector2.Distance(controller.m_Transform.localPosition, controller.localIdlePos) <= 0.1f) {
+            if (_bulletTimeOnDeath <= 0 && Vector2.Distance(controller.m_Transform.localPosition, controller.localIdlePos) <= 0.1f) {
                 controller.m_Transform.parent = null;
                 CustomMessage.MessageManager.Broadcast(CustomMessage.MessageName.GameStateChange, GameState.BossExplose);
                 controller.gameObject.SetActive(false);
