@@ -62,11 +62,11 @@ namespace GameScripts {
         }
 
         protected override void HandleEvent(Spine.TrackEntry trackEntry, Spine.Event e) {
-            ((SpineBaseState)fsm.currentState).HandleEvent(trackEntry, e);
+            fsm.currentState.HandleEvent(trackEntry, e);
         }
 
         protected override void OnAnimationComplete(Spine.TrackEntry entry) {
-            ((SpineBaseState)fsm.currentState).OnAnimationComplete(entry);
+            fsm.currentState.OnAnimationComplete(entry);
         }
     }
 
