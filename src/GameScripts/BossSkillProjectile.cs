@@ -55,8 +55,7 @@ namespace GameScripts {
                     m_Rigidbody2D.angularVelocity = angularVelocity;
                     break;
                 case MoveType.StraightTarget:
-                    var tempVector2 = target.position + Vector3.up;
-                    _currentDirection = (tempVector2 - m_Transform.position).normalized;
+                    _currentDirection = (target.position + Vector3.up - m_Transform.position).normalized;
                     _pingPongMoveDirection = ExtensionMethods.GetNormalVector(_currentDirection, true);
 
                     _currentVelocity = _currentDirection * startSpeed;
@@ -65,8 +64,7 @@ namespace GameScripts {
                     m_Rigidbody2D.angularVelocity = angularVelocity;
                     break;
                 case MoveType.AutoTarget:
-                    var tempVector = target.position + Vector3.up;
-                    _currentDirection = (tempVector - m_Transform.position).normalized;
+                    _currentDirection = (target.position + Vector3.up - m_Transform.position).normalized;
 
                     _currentVelocity = _currentDirection * startSpeed;
                     m_Rigidbody2D.velocity = _currentVelocity;
@@ -88,8 +86,7 @@ namespace GameScripts {
             }
 
             if (moveType == MoveType.AutoTarget) {
-                var pos = m_Transform.position;
-                if (pos.x > target.position.x) {
+                if (m_Transform.position.x > target.position.x) {
                     _newDirection = (target.position + Vector3.up - m_Transform.position).normalized;
                 } else {
                     _newDirection = Vector2.left;

@@ -87,8 +87,7 @@ namespace GameScripts {
 
         public override void OnUpdate() {
             if (isAwake) return;
-            Vector3 curPos = controller.m_Transform.localPosition;
-            if (curPos.x <= controller.localIdlePos.x) {
+            if (controller.m_Transform.localPosition.x <= controller.localIdlePos.x) {
                 isAwake = true;
                 controller.PlayAnimation(controller.appearAnimationName, false, 0);
             } else {
