@@ -90,7 +90,7 @@ namespace GameScripts
 
         private void Start()
         {
-            if (GameManager.instance.tutorialStep != TutorialStep.Completed && GameManager.instance.tutorialStep == TutorialStep.OpenShop)
+            if (GameManager.instance.tutorialStep == TutorialStep.OpenShop)
             {
                 MainMenuUIController.instance.pnlTutorial.ShowTut(btAddMoney.transform, new Vector2(0.0f, 0.0f), 1);
 
