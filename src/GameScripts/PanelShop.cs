@@ -92,7 +92,7 @@ namespace GameScripts
         {
             if (GameManager.instance.tutorialStep == TutorialStep.OpenShop)
             {
-                MainMenuUIController.instance.pnlTutorial.ShowTut(btAddMoney.transform, new Vector2(0.0f, 0.0f), 1);
+                MainMenuUIController.instance.pnlTutorial.ShowTut(btAddMoney.transform, Vector2.zero, 1);
 
             }
             
@@ -137,7 +137,7 @@ namespace GameScripts
         {
             if (MainMenuUIController.instance.isMainMenuShowing == false && MainMenuUIController.instance.isShopShowing && !PopupController.isShowing && Input.GetKeyDown(KeyCode.Escape))
             {
-                this.Hide();
+                Hide();
             }
         }
 
@@ -185,7 +185,7 @@ namespace GameScripts
                 GameManager.instance.tutorialStep = TutorialStep.UpgradeCharacter;
       
                 MainMenuUIController.instance.pnlTutorial.Completed();
-                MainMenuUIController.instance.pnlTutorial.ShowTut(btBack.transform, new Vector2(0.0f, 0.0f), 3);
+                MainMenuUIController.instance.pnlTutorial.ShowTut(btBack.transform, Vector2.zero, 3);
 
                 var current_coin = PlayerPrefManager.GetCoin();
                 current_coin += 200;
