@@ -413,7 +413,7 @@ namespace GameScripts
                     walletGem += 400;
                     PlayerPrefManager.SetGem(walletGem);
                     txtGem.text = walletGem.ToString();
-                    PopupController.ShowToast("+" + 400 + " 宝石", ToastPost.Top);
+                    PopupController.ShowToast("+400 宝石", ToastPost.Top);
                 }
                 
             }
@@ -454,7 +454,7 @@ namespace GameScripts
                     walletGem += 1500;
                     PlayerPrefManager.SetGem(walletGem);
                     txtGem.text = walletGem.ToString();
-                    PopupController.ShowToast("+" + 1500 + " gem", ToastPost.Top);
+                    PopupController.ShowToast("+1500 gem", ToastPost.Top);
                 }
                 
             }
@@ -470,7 +470,7 @@ namespace GameScripts
                     walletGem += 500;
                     PlayerPrefManager.SetGem(walletGem);
                     txtGem.text = walletGem.ToString();
-                    PopupController.ShowToast("+" + 500 + " gem", ToastPost.Top);
+                    PopupController.ShowToast("+500 gem", ToastPost.Top);
                 }
             }
             
@@ -487,7 +487,7 @@ namespace GameScripts
                     walletGem += 4000;
                     PlayerPrefManager.SetGem(walletGem);
                     txtGem.text = walletGem.ToString();
-                    PopupController.ShowToast("+" + 4000 + " gem", ToastPost.Top);
+                    PopupController.ShowToast("+4000 gem", ToastPost.Top);
                 }
                 
             }
