@@ -148,7 +148,7 @@ public static class Scenes {
         var data = new SkeletonData();
         foreach (var field in boss.GetType().GetFields().Where(f => f.IsDefined(typeof(SpineAnimation)))) {
             var animation = new Spine.Animation { name = (string)field.GetValue(boss), duration = 1 };
-            if (field.Name.Contains("ttack")) animation.events.Add(new Spine.Event { data = new EventData { name = boss.eventAttack }, time = 0.5f });
+            if (field.Name.Contains("Attack")) animation.events.Add(new Spine.Event { data = new EventData { name = boss.eventAttack }, time = 0.5f });
             data.animations.Add(animation);
         }
         return data;
