@@ -15,7 +15,7 @@ using static QuestName;
 using static TrackingPropertyName;
 using static Xunit.Assert;
 
-// Gameplay (scene 2): one test per job of JOBS.md (1 to 9), then the rules those jobs rest on.
+// Gameplay (scene 2): quests, effects, the four bosses and trying a hero, then the rules they rest on.
 public class GameplayTests : GameTest, IDisposable {
     readonly List<GameState> states = new List<GameState>();
 
@@ -46,7 +46,7 @@ public class GameplayTests : GameTest, IDisposable {
     }
 
     [Fact]
-    public void Job1_SlenderWakingMovesTheQuestsRunAfterRun() {
+    public void SlenderWakingMovesTheQuestsRunAfterRun() {
         Load(2);
         foreach (var (name, value) in new[] { (Quest1, 1), (Quest2, 1), (Quest2, 2), (Quest2, 3), (Quest1, 1), (Quest2, 1) }) {
             var quest = QuestManager.instance.currentTrackingQuest;
@@ -60,7 +60,7 @@ public class GameplayTests : GameTest, IDisposable {
     }
 
     [Fact]
-    public void Job2_AProjectileHitEffectPlaysItsFramesOnce() {
+    public void AProjectileHitEffectPlaysItsFramesOnce() {
         Load(2);
         True(WaitUntil(() => Find<SpriteAnimator>() != null, 30));
         var efx = Find<SpriteAnimator>();
@@ -71,7 +71,7 @@ public class GameplayTests : GameTest, IDisposable {
     }
 
     [Fact]
-    public void Job3_SlenderWakesAttacksMovesBackOnRebornAndDies() {
+    public void SlenderWakesAttacksMovesBackOnRebornAndDies() {
         Load(2);
         var boss = (BossSlender)Find<BaseBoss>();
         IsType<BossAppearState>(boss.fsm.currentState);
@@ -97,7 +97,7 @@ public class GameplayTests : GameTest, IDisposable {
     }
 
     [Fact]
-    public void Job4_HorseManProjectileHitsAndIsClearedOnRestart() {
+    public void HorseManProjectileHitsAndIsClearedOnRestart() {
         Load(2, "HorseMan");
         True(WaitUntil(() => Find<BossSkillProjectile>() != null, 30));
         var shot = Find<BossSkillProjectile>();
@@ -108,7 +108,7 @@ public class GameplayTests : GameTest, IDisposable {
     }
 
     [Fact]
-    public void Job5_HorseManMovesToItsRangePlaceAndItsEventSpawnsTheSkill() {
+    public void HorseManMovesToItsRangePlaceAndItsEventSpawnsTheSkill() {
         Load(2, "HorseMan");
         var boss = (BossHorseMan)Find<BaseBoss>();
         True(Until<BossHorseManReadyRangeAttack>(boss));
@@ -123,7 +123,7 @@ public class GameplayTests : GameTest, IDisposable {
     }
 
     [Fact]
-    public void Job6_LilithShootsBurstsThenByEventAndEndsTheGameOnDeath() {
+    public void LilithShootsBurstsThenByEventAndEndsTheGameOnDeath() {
         Load(2, "Lilith");
         var boss = (BossLilith)Find<BaseBoss>();
         True(Until<BossLilithReadyRangeAttackType>(boss));
@@ -148,7 +148,7 @@ public class GameplayTests : GameTest, IDisposable {
     }
 
     [Fact]
-    public void Job7_MedusaLasersHurtThePlayerAtIntervalsAndHerDeathEndsInBossExplose() {
+    public void MedusaLasersHurtThePlayerAtIntervalsAndHerDeathEndsInBossExplose() {
         Load(2, "Medusa");
         var boss = (BossMedusa)Find<BaseBoss>();
         True(Until<BossMedusaReadyRangeAttack>(boss));
@@ -172,7 +172,7 @@ public class GameplayTests : GameTest, IDisposable {
     }
 
     [Fact]
-    public void Job8_AnEscapingBossGoesBackAndLeaves() {
+    public void AnEscapingBossGoesBackAndLeaves() {
         Load(2);
         var boss = Find<BaseBoss>();
         boss.isEscape = true;
@@ -198,7 +198,7 @@ public class GameplayTests : GameTest, IDisposable {
     }
 
     [Fact]
-    public void Job9_AtGameOverTryingTheOfferedHeroStartsANewGameWithIt() {
+    public void AtGameOverTryingTheOfferedHeroStartsANewGameWithIt() {
         Load(2, "Medusa");
         var panel = GamePlayUIController.instance.pnlTryCharacter;
         True(WaitUntil(() => panel.isShowing, 30));

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-// Jobs 10 to 15 of JOBS.md: the menus of scene 1, played through the host's scene builder.
+// The menus of scene 1, played through the host's scene builder.
 public class MenuTests : GameTest {
     const string Id = "com.runner.";
 
@@ -23,7 +23,7 @@ public class MenuTests : GameTest {
         if (tab > 0) Click("arrTgShopTab" + tab);
     }
 
-    // Job 10
+    // Shop purchases
     [Fact]
     public void ShopShowsStorePricesAndAPaidGemPackGrantsItsGems() {
         OpenShopTab(0);
@@ -74,7 +74,7 @@ public class MenuTests : GameTest {
         Assert.DoesNotContain("txtMessage", Screen());
     }
 
-    // Job 11
+    // Gems to coins
     [Fact]
     public void ExchangeAsksToConfirmThenMovesGemsToCoins() {
         PlayerPrefManager.SetGem(60);
@@ -101,7 +101,7 @@ public class MenuTests : GameTest {
         Assert.Equal((60, 200), (Gems, Coins));
     }
 
-    // Job 12
+    // Free gems for an ad
     [Fact]
     public void FinishedAdGivesTheFreeGems() {
         OpenShopTab(0);
@@ -124,7 +124,7 @@ public class MenuTests : GameTest {
         Assert.Equal(0, Gems);
     }
 
-    // Job 13
+    // Shop screen
     [Fact]
     public void ShopOpensFromMenuOrAddMoneyAndBackOrEscapeReturns() {
         PlayerPrefManager.SetGem(7);
@@ -150,7 +150,7 @@ public class MenuTests : GameTest {
         Assert.False(Shows("[btRestore]"));
     }
 
-    // Job 14
+    // Start-game shop
     [Fact]
     public void FightPaysTheBonusItemsAndLoadsTheGameplay() {
         PlayerPrefManager.SetCoin(1200);
@@ -238,7 +238,7 @@ public class MenuTests : GameTest {
         Assert.NotNull(Find<GameController>());
     }
 
-    // Job 15
+    // Top menu
     [Fact]
     public void TopMenuShowsOnePanelAndBackOrEscapeReturns() {
         Load(1);
